@@ -1,0 +1,93 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Diagnostics.CodeAnalysis;
+using System.Security.Permissions;
+using System.Configuration;
+using Borland.Delphi;
+
+namespace Commons {
+	[TUnitNameAttribute("Commons.Settings")]
+	public abstract partial class TSettingsObject : System.ICloneable {
+		
+		[ComVisibleAttribute(false)]
+		[CLSCompliantAttribute(false)]
+		public partial class SettingsObjectClass : __na21253d601aa31a4612b438b {
+			
+			public SettingsObjectClass() {
+				// Records the instance type these metaclass helpers stand for.
+				FInstanceTypeHandle = typeof(TSettingsObject).TypeHandle;
+			}
+			
+			static SettingsObjectClass() {
+				// Creates the shared metaclass instance, then forces the owning class's static
+				// constructor to run.
+				s = new TSettingsObject.SettingsObjectClass();
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TSettingsObject).TypeHandle);
+			}
+			public virtual object CreateInstance() {
+				// Passes true so a non-public constructor may be used.
+				object result = Activator.CreateInstance(typeof(TSettingsObject), true);
+				return result;
+			}
+		}
+	}
+	
+	[TUnitNameAttribute("Commons.Settings")]
+	public abstract partial class TSettingsSectionHandler : System.Configuration.IConfigurationSectionHandler {
+		
+		[ComVisibleAttribute(false)]
+		[CLSCompliantAttribute(false)]
+		public partial class SettingsSectionHandlerClass : __na21253d601aa31a4612b438b {
+			
+			public SettingsSectionHandlerClass() {
+				// Records the instance type these metaclass helpers stand for.
+				FInstanceTypeHandle = typeof(TSettingsSectionHandler).TypeHandle;
+			}
+			
+			static SettingsSectionHandlerClass() {
+				// Creates the shared metaclass instance, then forces the owning class's static
+				// constructor to run.
+				t = new TSettingsSectionHandler.SettingsSectionHandlerClass();
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TSettingsSectionHandler).TypeHandle);
+			}
+			
+			public virtual object CreateInstance() {
+				// Passes true so a non-public constructor may be used.
+				object result = Activator.CreateInstance(typeof(TSettingsSectionHandler), true);
+				return result;
+			}
+		}
+	}
+
+	[TUnitNameAttribute("Commons.Settings")]
+	public partial class TUserSettings {
+		
+		[ComVisibleAttribute(false)]
+		[CLSCompliantAttribute(false)]
+		public partial class UserSettingsClass : __na21253d601aa31a4612b438b {
+			
+			public UserSettingsClass() {
+				// Records the instance type these metaclass helpers stand for.
+				FInstanceTypeHandle = typeof(TUserSettings).TypeHandle;
+			}
+			
+			static UserSettingsClass() {
+				// Creates the shared metaclass instance, then forces the owning class's static
+				// constructor to run.
+				u = new TUserSettings.UserSettingsClass();
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TUserSettings).TypeHandle);
+			}
+			public virtual object CreateInstance() {
+				object result = new TUserSettings();
+				return result;
+			}
+			/// <summary>
+			/// Creates settings tied to the given file name.
+			/// </summary>
+			public virtual object CreateInstance(string aFileName) {
+				object result = new TUserSettings(aFileName);
+				return result;
+			}
+		}
+	}
+}

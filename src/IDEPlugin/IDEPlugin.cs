@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Borland.Delphi;
+using Borland.Delphi.System;
 using Borland.Studio.ToolsAPI;
 using System.ComponentModel;
 using System.Drawing;
@@ -84,8 +85,8 @@ namespace IDEPlugin {
 
 			// Methods
 			
-			[return: TAliasTypeAttribute(typeof(__na21253d601aa31a4612b438b))]
-			public __na21253d601aa31a4612b438b ClassType() {
+			[return: TAliasTypeAttribute(typeof(TClass))]
+			public TClass ClassType() {
 				return TObjectHelper.ClassType(this);
 			}
 			
@@ -100,8 +101,8 @@ namespace IDEPlugin {
 			}
 			
 			[TMethodAttribute(4u)]
-			[return: TAliasTypeAttribute(typeof(__na21253d601aa31a4612b438b))]
-			public static __na21253d601aa31a4612b438b ClassParent(TShutdownWizard.ShutdownWizardClass Self) {
+			[return: TAliasTypeAttribute(typeof(TClass))]
+			public static TClass ClassParent(TShutdownWizard.ShutdownWizardClass Self) {
 				return TObjectHelper.ClassParent(Self);
 			}
 			
@@ -111,7 +112,7 @@ namespace IDEPlugin {
 			}
 			
 			[TMethodAttribute(4u)]
-			public static bool InheritsFrom(TShutdownWizard.ShutdownWizardClass Self, __na21253d601aa31a4612b438b AClass) {
+			public static bool InheritsFrom(TShutdownWizard.ShutdownWizardClass Self, TClass AClass) {
 				return TObjectHelper.InheritsFrom(Self, AClass);
 			}
 			

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Borland.Delphi.System;
 using Borland.Studio.ToolsAPI;
 namespace IDEPlugin
 {
@@ -7,6 +8,13 @@ namespace IDEPlugin
 	{
 		public partial class TShutdownWizard : IOTAWizard, IDisposable
 		{
+			public class ShutdownWizardClass : TClass
+			{
+				public ShutdownWizardClass()
+				{
+					FInstanceTypeHandle = typeof(TShutdownWizard).TypeHandle;
+				}
+			}
 		}
 	}
 }

@@ -2,10 +2,26 @@ using Commons.Settings;
 namespace Options
 {
 	/// <summary>
-	/// Inherits all of its loading and saving behaviour from TSettingsObject and declares no
-	/// members of its own.
+	/// Inherits all of its loading and saving behaviour from TSettingsObject; this part holds its
+	/// metaclass.
 	/// </summary>
-	public class TOptions : TSettingsObject
+	public partial class TOptions : TSettingsObject
 	{
+		[System.CLSCompliant(false)]
+		[System.Runtime.InteropServices.ComVisible(false)]
+		public class OptionsClass : TSettingsObject.Meta {
+			public static OptionsClass ab;
+
+			public OptionsClass() : base()
+			{
+				FInstanceTypeHandle = typeof(TOptions).TypeHandle;
+			}
+
+			static OptionsClass()
+			{
+				ab = new TOptions.OptionsClass();
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TOptions).TypeHandle);
+			}
+		}
 	}
 }

@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 using Boolean = System.Boolean;
 using Borland.Delphi;
-using Commons;
+using Commons.Settings;
 using System.Windows.Forms;
 
 namespace Options {

@@ -293,8 +293,8 @@ namespace Borland.Studio.ToolsAPI {
 		public static readonly TModuleServices ModuleServices = new TModuleServices();
 
 		public static object GetService(Type ServiceType) {
-			foreach (object Service in new object[] {MainMenuService, WizardService, BorlandIDE.Service, ModuleServices}) {
-				if (ServiceType.IsInstanceOfType(Service)) return Service;
+			foreach (object Candidate in new object[] {MainMenuService, WizardService, Service, ModuleServices}) {
+				if (ServiceType.IsInstanceOfType(Candidate)) return Candidate;
 			}
 			return null;
 		}

@@ -35,6 +35,7 @@ namespace Tests {
 			Assert.Equal("   ", Options.UsesIndent);
 			Assert.Equal(new[] {"BAZ", "FOO.BAR"}, Options.KnownNamespaceHash.Keys.Cast<string>().OrderBy(Key => Key));
 			Assert.True(Options.AddPrefixDefault);
+			Directory.Delete(Stored.PrefixUnitPath, true);
 		}
 
 		[Fact]

@@ -96,6 +96,10 @@ namespace Tests {
 			Run("UsesReformatItem", 8, 8);
 			Assert.EndsWith("implementation\nuses\n  Classes,\n  Foo.Bar;\nend.\n", Editor.Text);
 			Assert.True(Editor.Modified);
+			// Tabs and line breaks separate the keyword and units too.
+			Editor.Text = "uses\n\tWindows,\n\tBaz;\n";
+			Run("UsesReformatItem", 1, 3);
+			Assert.Equal("uses\n  Baz,\n  Windows;\n", Editor.Text);
 		}
 
 		[Fact]

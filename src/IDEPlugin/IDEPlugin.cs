@@ -285,7 +285,9 @@ namespace IDEPlugin {
 
 									Editor.MarkModified();
 								}
-							} catch (Exception e) {}
+							} catch (Exception e) {
+								throw new Exception("Uses clause not reformatted: " + e.Message, e);
+							}
 
 							Editor.Show();
 						}
@@ -295,8 +297,9 @@ namespace IDEPlugin {
 		}
 		
 		/// <summary>
-		/// Splits the selection on spaces, commas and semicolons into unit names, adds or removes
-		/// prefixed variants, sorts, and rebuilds one unit per indented line ending with ";".
+		/// Splits the selection on spaces, tabs, line breaks, commas and semicolons into unit names,
+		/// adds or removes prefixed variants, sorts, and rebuilds one unit per indented line ending
+		/// with ";".
 		/// </summary>
 		private static void ReformatUses(TIDEPlugin Self, ref SelectionFlags Flags, ref string SelectedText) {
 			int i;
@@ -309,9 +312,8 @@ namespace IDEPlugin {
 			ArrayList ResultCompare = new ArrayList();
 			ResultText = new StringBuilder();
 			Boolean HasUsesKeyword = false;
-			// Line breaks are not separators; tokens are trimmed, so units on separate lines still
-			// split only where a space, comma or semicolon appears.
-			foreach (string UnitS in SelectedText.Split(' ', ',', ';')) {
+			// Spaces, tabs, line breaks, commas and semicolons all separate tokens.
+			foreach (string UnitS in SelectedText.Split(' ', '\t', '\r', '\n', ',', ';')) {
 				if (UnitS.Trim() != "") {
 					// The keyword is dropped from the list and put back first after sorting.
 					if (UnitS.Trim().ToUpper() == "USES") HasUsesKeyword = true;
@@ -395,8 +397,10 @@ namespace IDEPlugin {
 					ResultText.Append(Environment.NewLine);
 				}
 			};
-			// * Store new selection
-			ResultText[ResultText.Length-1-Environment.NewLine.Length] = ';';
+			// * Store new selection; the last unit's comma becomes ";" (none when no unit was written)
+			if (ResultText.Length > Environment.NewLine.Length &&
+			        ResultText[ResultText.Length-1-Environment.NewLine.Length] == ',')
+				ResultText[ResultText.Length-1-Environment.NewLine.Length] = ';';
 			SelectedText = ResultText.ToString();
 		}
 		

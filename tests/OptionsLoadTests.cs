@@ -30,7 +30,7 @@ namespace Tests {
 			Stored.PrefixUnitPath = MakeUnitFolder();
 			Stored.StoreTo(OptionsFile);
 
-			TOptions Options = TOptions.Load(TOptions.OptionsClass.ab);
+			TOptions Options = TOptions.Load(TOptions.OptionsClass.Instance);
 			Assert.Equal(".T", Options.UnitPostfix);
 			Assert.Equal("   ", Options.UsesIndent);
 			Assert.Equal(new[] {"BAZ", "FOO.BAR"}, Options.KnownNamespaceHash.Keys.Cast<string>().OrderBy(Key => Key));
@@ -43,7 +43,7 @@ namespace Tests {
 			File.Delete(OptionsFile);
 			foreach (string Content in new[] {null, "not xml"}) {
 				if (Content != null) File.WriteAllText(OptionsFile, Content);
-				TOptions Options = TOptions.Load(TOptions.OptionsClass.ab);
+				TOptions Options = TOptions.Load(TOptions.OptionsClass.Instance);
 				Assert.Equal(".T", Options.UnitPostfix);
 				Assert.Equal("  ", Options.UsesIndent);
 				Assert.Empty(Options.KnownNamespaceHash);

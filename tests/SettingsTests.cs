@@ -34,19 +34,19 @@ namespace Tests {
 			TOptions Options = SampleOptions();
 			string FileName = Path.GetTempFileName();
 			Options.StoreTo(FileName);
-			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.ab, FileName));
+			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.Instance, FileName));
 			File.Delete(FileName);
 
 			MemoryStream Stream = new MemoryStream();
 			Options.StoreTo(Stream);
 			Stream.Position = 0;
-			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.ab, Stream));
+			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.Instance, Stream));
 
 			XmlDocument Document = new XmlDocument();
 			Document.LoadXml("<old/>");
 			Options.StoreTo(Document);
-			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.ab, Document));
-			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.ab, Document.DocumentElement));
+			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.Instance, Document));
+			AssertSame(Options, TOptions.LoadFrom(TOptions.OptionsClass.Instance, Document.DocumentElement));
 		}
 
 		[Fact]

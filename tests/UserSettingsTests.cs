@@ -10,7 +10,7 @@ namespace Tests {
 	// A section handler of the kind the settings unit is meant for: the section is a stored TOptions.
 	public class TOptionsSectionHandler : TSettingsSectionHandler {
 		public override object Create(object Parent, object ConfigContext, XmlNode Section) {
-			return CreateForClass(TOptions.OptionsClass.ab, Parent, ConfigContext, Section);
+			return CreateForClass(TOptions.OptionsClass.Instance, Parent, ConfigContext, Section);
 		}
 	}
 

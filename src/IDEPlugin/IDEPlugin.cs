@@ -428,7 +428,7 @@ namespace IDEPlugin {
 		}
 		
 		private void OnMenuExecutedReload(object Sender, EventArgs Args) {
-			Options = TOptions.Load(TOptions.OptionsClass.ab);
+			Options = TOptions.Load(TOptions.OptionsClass.Instance);
 			// Insertion is disabled when the reloaded folder yields no units, and its check is
 			// cleared with it.
 			MenuItemTOption.Enabled = Options.KnownNamespaceHash.Count > 0;
@@ -450,7 +450,7 @@ namespace IDEPlugin {
 			InitializeComponent();
 
 			// Load configuration
-			Options = TOptions.Load(TOptions.OptionsClass.ab);
+			Options = TOptions.Load(TOptions.OptionsClass.Instance);
 
 			// Install context menu handler
 			MainMenuService = BorlandIDE.GetService(typeof(IOTAMainMenuService)) as IOTAMainMenuService;

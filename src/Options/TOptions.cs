@@ -62,7 +62,7 @@ namespace Options {
 			TOptions result;
 			try {
 				// Try load configuration file		
-				result = (TOptions)LoadFrom(TOptions.OptionsClass.ab,
+				result = (TOptions)LoadFrom(TOptions.OptionsClass.Instance,
 					Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+Path.DirectorySeparatorChar+"PUses.xml");
 			} catch (Exception) {
 				// If load fails create default

@@ -10,7 +10,7 @@ namespace Options
 		[System.CLSCompliant(false)]
 		[System.Runtime.InteropServices.ComVisible(false)]
 		public class OptionsClass : TSettingsObject.Meta {
-			public static OptionsClass ab;
+			public static new OptionsClass Instance;
 
 			public OptionsClass() : base()
 			{
@@ -19,7 +19,7 @@ namespace Options
 
 			static OptionsClass()
 			{
-				ab = new TOptions.OptionsClass();
+				Instance = new TOptions.OptionsClass();
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TOptions).TypeHandle);
 			}
 		}

@@ -11,7 +11,7 @@ namespace Commons {
 		
 		[ComVisibleAttribute(false)]
 		[CLSCompliantAttribute(false)]
-		public partial class SettingsObjectClass : __na21253d601aa31a4612b438b {
+		public partial class SettingsObjectClass : Borland.Delphi.System.TClass {
 			
 			public SettingsObjectClass() {
 				// Records the instance type these metaclass helpers stand for.
@@ -21,7 +21,7 @@ namespace Commons {
 			static SettingsObjectClass() {
 				// Creates the shared metaclass instance, then forces the owning class's static
 				// constructor to run.
-				s = new TSettingsObject.SettingsObjectClass();
+				Instance = new TSettingsObject.SettingsObjectClass();
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TSettingsObject).TypeHandle);
 			}
 			public virtual object CreateInstance() {
@@ -37,7 +37,7 @@ namespace Commons {
 		
 		[ComVisibleAttribute(false)]
 		[CLSCompliantAttribute(false)]
-		public partial class SettingsSectionHandlerClass : __na21253d601aa31a4612b438b {
+		public partial class SettingsSectionHandlerClass : Borland.Delphi.System.TClass {
 			
 			public SettingsSectionHandlerClass() {
 				// Records the instance type these metaclass helpers stand for.
@@ -47,7 +47,7 @@ namespace Commons {
 			static SettingsSectionHandlerClass() {
 				// Creates the shared metaclass instance, then forces the owning class's static
 				// constructor to run.
-				t = new TSettingsSectionHandler.SettingsSectionHandlerClass();
+				Instance = new TSettingsSectionHandler.SettingsSectionHandlerClass();
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TSettingsSectionHandler).TypeHandle);
 			}
 			
@@ -64,7 +64,7 @@ namespace Commons {
 		
 		[ComVisibleAttribute(false)]
 		[CLSCompliantAttribute(false)]
-		public partial class UserSettingsClass : __na21253d601aa31a4612b438b {
+		public partial class UserSettingsClass : Borland.Delphi.System.TClass {
 			
 			public UserSettingsClass() {
 				// Records the instance type these metaclass helpers stand for.
@@ -74,7 +74,7 @@ namespace Commons {
 			static UserSettingsClass() {
 				// Creates the shared metaclass instance, then forces the owning class's static
 				// constructor to run.
-				u = new TUserSettings.UserSettingsClass();
+				Instance = new TUserSettings.UserSettingsClass();
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TUserSettings).TypeHandle);
 			}
 			public virtual object CreateInstance() {

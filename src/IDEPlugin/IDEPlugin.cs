@@ -32,13 +32,11 @@ namespace IDEPlugin {
 			protected internal bool Disposed_;
 			
 			public string IDString    { get {
-				string result = "TIDEPlugin.PUses.TShutdownWizard";
-				return result;
+				return "TIDEPlugin.PUses.TShutdownWizard";
 			} }
 			
 		    public string Name    { get {
-				string result = "IDEPlugin PUses ShutdownWizard";
-				return result;
+				return "IDEPlugin PUses ShutdownWizard";
 			} }
 			
 			[BrowsableAttribute(false)]
@@ -229,7 +227,7 @@ namespace IDEPlugin {
 			if (Module != null) {
 				int i;
 				for (i = 0; i < Module.ModuleFileCount; i++) {
-					IOTAEditor _Editor = Module.ModuleFileEditors(i) as IOTAEditor;
+					IOTAEditor _Editor = Module.ModuleFileEditors(i);
 					if (_Editor is IOTASourceEditor) {
 						Editor = _Editor as IOTASourceEditor;
 						break;
@@ -310,7 +308,6 @@ namespace IDEPlugin {
 			ArrayList Result = new ArrayList();
 			StringBuilder ResultText = new StringBuilder();
 			ArrayList ResultCompare = new ArrayList();
-			ResultText = new StringBuilder();
 			Boolean HasUsesKeyword = false;
 			// Spaces, tabs, line breaks, commas and semicolons all separate tokens.
 			foreach (string UnitS in SelectedText.Split(' ', '\t', '\r', '\n', ',', ';')) {
@@ -442,7 +439,7 @@ namespace IDEPlugin {
 		public static void IDERegister() {
 			// The instance is not stored; it stays alive through the IDE event and menu handlers
 			// registered in the constructor.
-			TIDEPlugin Plugin = new TIDEPlugin();
+			new TIDEPlugin();
 		}
 		
 		// Constructors

@@ -383,7 +383,7 @@ public class TUserSettings {
 	{
 		// The name is pasted into the XPath unescaped, so a section name holding an apostrophe
 		// makes the query invalid rather than not matching.
-		XmlNode node = FXmlDoc.SelectSingleNode(("/configuration/configSections/section[@name=\'" + (aSectionName + "\']")));
+		XmlNode node = FXmlDoc.SelectSingleNode("/configuration/configSections/section[@name='" + aSectionName + "']");
 		aSectionPresent = node != null;
 		if (aSectionPresent) {
 			int i;
@@ -397,7 +397,7 @@ public class TUserSettings {
 				aSectionType = s.Substring(0, i).Trim();
 				// With a single comma, as in "A.B, MyAsm", everything after the comma is the
 				// assembly name.
-				if (j > 0) aSectionHandlerAssembly = s.Substring(i + 1, j - (i + (1))).Trim();
+				if (j > 0) aSectionHandlerAssembly = s.Substring(i + 1, j - (i + 1)).Trim();
 				else aSectionHandlerAssembly = s.Substring(i + 1).Trim();
 			}
 			else {
@@ -425,10 +425,9 @@ public class TUserSettings {
 		XmlNode node;
 		string key;
 		System.Collections.Specialized.NameValueCollection collection = new System.Collections.Specialized.NameValueCollection();
-		int i = 0;
-		int _j = (aNode.ChildNodes.Count - 1);
-		int h = i;
-		if (_j >= h) {
+		int last = aNode.ChildNodes.Count - 1;
+		int h = 0;
+		if (last >= h) {
 			do {
 				node = aNode.ChildNodes[h];
 				if (string.CompareOrdinal(node.Name, "add") == 0) {
@@ -449,7 +448,7 @@ public class TUserSettings {
 					}
 				}
 				++h;
-			} while(h != _j + 1);
+			} while(h != last + 1);
 		}
 		return collection;
 	}
@@ -461,8 +460,8 @@ public class TUserSettings {
 	protected internal void  CreateEmptyXmlDoc()
 	{
 		FXmlDoc = new System.Xml.XmlDocument();
-		FXmlDoc.LoadXml(("<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSec"
-						+ ("tions></configSections><appSettings></appSettings></configuration" + ">")));
+		FXmlDoc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>"
+						+ "<configuration><configSections></configSections><appSettings></appSettings></configuration>");
 	}
 
 	protected internal System.Xml.XmlDocument FXmlDoc = null;
@@ -533,8 +532,8 @@ public class TUserSettings {
 		// empty value, gives false even when the default is true.
 		if ((node != null) && (node.Attributes[aAttrName] != null)) {
 			string s = node.Attributes[aAttrName].Value.ToLower();
-			b = ((((string.CompareOrdinal(s, "yes") == 0) || (string.CompareOrdinal(s, "true") == 0)) 
-						|| (string.CompareOrdinal(s, "on") == 0)) || (string.CompareOrdinal(s, "1") == 0));
+			b = string.CompareOrdinal(s, "yes") == 0 || string.CompareOrdinal(s, "true") == 0
+						|| string.CompareOrdinal(s, "on") == 0 || string.CompareOrdinal(s, "1") == 0;
 		}
 		return b;
 	}
@@ -546,7 +545,7 @@ public class TUserSettings {
 		string fullsectionname;
 		bool sectionpresent;
 		System.Reflection.Assembly a;
-		object ooo;
+		object handler;
 		System.Configuration.IConfigurationSectionHandler iconfinterface;
 		
 		string thetype;
@@ -557,8 +556,8 @@ public class TUserSettings {
 			// Names that already start at the root ("configuration", "/configuration" or "//") are
 			// used as given XPath. Any other name is taken as relative to /configuration, so
 			// "mySection" becomes "/configuration/mySection".
-			if (((aSectionName.ToLower().StartsWith("configuration") || aSectionName.ToLower().StartsWith("/configurat"
-									+ "ion")) || aSectionName.ToLower().StartsWith("//"))) 
+			if (aSectionName.ToLower().StartsWith("configuration") || aSectionName.ToLower().StartsWith("/configuration")
+									|| aSectionName.ToLower().StartsWith("//"))
 				fullsectionname = aSectionName;
 			else fullsectionname = "/configuration/" + aSectionName;
 			
@@ -582,16 +581,16 @@ public class TUserSettings {
 				
 				// CreateInstance needs a public parameterless constructor and the full type name.
 				// It returns null when the type is not found in that assembly.
-				ooo = a.CreateInstance(thetype);
-				if (ooo == null) throw new EConfigurationSectionHandler("Cannot instantiate the section handler: " + thetype);
+				handler = a.CreateInstance(thetype);
+				if (handler == null) throw new EConfigurationSectionHandler("Cannot instantiate the section handler: " + thetype);
 				
-				iconfinterface = ooo as System.Configuration.IConfigurationSectionHandler;
+				iconfinterface = handler as System.Configuration.IConfigurationSectionHandler;
 				if (iconfinterface == null) throw new EConfigurationSectionHandlerInterface("Cannot get the IConfigurationSectionHandler interface: " + thetype);
 
 				// The handler gets a copy of the node, so whatever it does to the XML cannot
 				// change the loaded document. Parent and context are passed as null, so no
 				// inherited settings are merged in.
-				o = iconfinterface.Create(null, null, (System.Xml.XmlNode) node.Clone());
+				o = iconfinterface.Create(null, null, node.Clone());
 			}
 		}
 		return o;
@@ -611,33 +610,29 @@ public class TUserSettings {
 			FFileValid = true;
 			
 			int i;
-			int _j;
-			object o;
+			int last;
 			System.Xml.XmlNodeList nodelist;
 			
 			System.Xml.XmlNode node = 
                             FXmlDoc.SelectSingleNode("/configuration/appSettings");
 			if (node != null) {
-				System.Configuration.IConfigurationSectionHandler ncfh = 
-                                            (IConfigurationSectionHandler) new NameValueSectionHandler();
+				System.Configuration.IConfigurationSectionHandler ncfh = new NameValueSectionHandler();
 				// A copy of the node goes to the standard handler, so FXmlDoc stays as it was. If
 				// there is no appSettings element, FAppSettings keeps its previous value.
-				o = ncfh.Create(null, null, (XmlNode) node.Clone());
-				FAppSettings = (NameValueCollection) o;
+				FAppSettings = (NameValueCollection) ncfh.Create(null, null, node.Clone());
 			}
 			
 			FAllSections = new System.Collections.ArrayList();
 			System.Xml.XmlNode node2 = FXmlDoc.SelectSingleNode("/configuration");
-			int _h = 0;
 			// This takes the names of all child nodes of the root, in document order. A comment
 			// child shows up under the node name "#comment".
-			_j = node2.ChildNodes.Count - 1;
-			i = _h;
-			if (_j >= i) {
+			last = node2.ChildNodes.Count - 1;
+			i = 0;
+			if (last >= i) {
 				do {
 					FAllSections.Add(node2.ChildNodes[i].Name);
 					++i;
-				} while(i != _j + 1);
+				} while(i != last + 1);
 			}
 			
 			FConfigSections = new System.Collections.ArrayList();
@@ -645,14 +640,13 @@ public class TUserSettings {
 			// Only sections declared directly under configSections are listed. Sections inside
 			// sectionGroup elements are not included.
 			nodelist = FXmlDoc.SelectNodes("/configuration/configSections/section");
-			int _n = 0;
-			_j = nodelist.Count - 1;
-			i = _n;
-			if (_j >= i) {
+			last = nodelist.Count - 1;
+			i = 0;
+			if (last >= i) {
 				do {
 					FConfigSections.Add(nodelist[i].Attributes["name"].Value);
 					++i;
-				} while(i != _j + 1);
+				} while(i != last + 1);
 			}
 		}
 		catch (System.Exception e) {

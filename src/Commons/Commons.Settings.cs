@@ -26,8 +26,7 @@ namespace Commons {
 			}
 			public virtual object CreateInstance() {
 				// Passes true so a non-public constructor may be used.
-				object result = Activator.CreateInstance(typeof(TSettingsObject), true);
-				return result;
+				return Activator.CreateInstance(typeof(TSettingsObject), true);
 			}
 		}
 	}
@@ -53,8 +52,7 @@ namespace Commons {
 			
 			public virtual object CreateInstance() {
 				// Passes true so a non-public constructor may be used.
-				object result = Activator.CreateInstance(typeof(TSettingsSectionHandler), true);
-				return result;
+				return Activator.CreateInstance(typeof(TSettingsSectionHandler), true);
 			}
 		}
 	}
@@ -78,15 +76,13 @@ namespace Commons {
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TUserSettings).TypeHandle);
 			}
 			public virtual object CreateInstance() {
-				object result = new TUserSettings();
-				return result;
+				return new TUserSettings();
 			}
 			/// <summary>
 			/// Creates settings tied to the given file name.
 			/// </summary>
 			public virtual object CreateInstance(string aFileName) {
-				object result = new TUserSettings(aFileName);
-				return result;
+				return new TUserSettings(aFileName);
 			}
 		}
 	}
